@@ -347,8 +347,10 @@ namespace ZENLEREX.Client.Cwzz
                     break;
                 case "SysHelpButton"://系統幫助
                     // Help is routed through the F1 key so it goes to whatever F1 handling the
-                    // form already has.
-                    SendKeys.Send("{F1}");
+                    // form already has. It is handed to that handling directly: Mono's SendKeys
+                    // delivers {F1} as the letter P.
+                    Message msgF1 = new Message();
+                    this.ProcessCmdKey(ref msgF1, Keys.F1);
                     break;
                 case "ExitButton"://退出
                     this.Close();

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -56,9 +58,10 @@ namespace ZENLEREX.Client.Cwzz.Tests
         }
 
         /// <summary>
-        /// Answers the next form of type T to show (a modal dialog or message) with answer.
+        /// Answers the next form of type T to show (a modal dialog or message) with answer; with
+        /// bEvery, every one that shows until the test ends.
         /// </summary>
-        public static void When<T>(Action<T> answer) where T : Form
+        public static void When<T>(Action<T> answer, bool bEvery = false) where T : Form
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 50;
@@ -67,11 +70,58 @@ namespace ZENLEREX.Client.Cwzz.Tests
                 T frm = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
                 if (frm != null)
                 {
-                    timer.Dispose();
+                    if (!bEvery)
+                    {
+                        timer.Dispose();
+                    }
                     answer(frm);
                 }
             };
             timer.Start();
+        }
+
+        /// <summary>
+        /// Closes every message that shows from now on and keeps its text.
+        /// </summary>
+        public static List<string> Messages()
+        {
+            List<string> sMessages = new List<string>();
+            When<MessageWindow>(m =>
+            {
+                sMessages.Add(m.lblMessage.Text);
+                m.Close();
+            }, true);
+            return sMessages;
+        }
+
+        /// <summary>
+        /// Asks the server stand-in for an operation with the conditions, each "Name=Value".
+        /// </summary>
+        public static DataSet Ask(string sOperation, params string[] sConditions)
+        {
+            DataSet dsIn = new AccessDataSet().CreatInDataSet(sOperation);
+            DataTable dtQueryCondition = dsIn.Tables.Add("QueryCondition");
+            dtQueryCondition.Columns.Add("Name");
+            dtQueryCondition.Columns.Add("Value");
+            foreach (string sCondition in sConditions)
+            {
+                dtQueryCondition.Rows.Add(sCondition.Split('='));
+            }
+            DataSet dsOut = null;
+            StaticVariable.sZENLEREXWebService.Execute(dsIn, ref dsOut);
+            return dsOut;
+        }
+
+        /// <summary>
+        /// Lets the window manager and the forms catch up.
+        /// </summary>
+        public static void Pump(Func<bool> until)
+        {
+            for (int i = 0; i < 60 && !until(); i++)
+            {
+                Thread.Sleep(50);
+                Application.DoEvents();
+            }
         }
 
         /// <summary>

@@ -102,11 +102,14 @@ namespace ZENLEREX.Win.Common
             int iPage = 0;
             PrintDocument doc = new PrintDocument();
             doc.DocumentName = drModel["Title"].ToString();
+            doc.DefaultPageSettings.Landscape = sColumns.Length > 8;
             doc.BeginPrint += delegate { iPage = 0; };
             doc.PrintPage += delegate (object sender, PrintPageEventArgs e)
             {
+                // Drawn in points: under Mono a printer's text ignores other page units.
                 Graphics g = e.Graphics;
-                RectangleF rect = e.MarginBounds;
+                g.PageUnit = GraphicsUnit.Point;
+                RectangleF rect = new RectangleF(e.MarginBounds.X * 0.72f, e.MarginBounds.Y * 0.72f, e.MarginBounds.Width * 0.72f, e.MarginBounds.Height * 0.72f);
                 using (Font fontTitle = new Font(frm.Font.FontFamily, 14, FontStyle.Bold))
                 using (Font fontText = new Font(frm.Font.FontFamily, 9))
                 using (StringFormat sfCenter = new StringFormat())
@@ -117,7 +120,7 @@ namespace ZENLEREX.Win.Common
                     g.DrawString(drModel["Title"].ToString(), fontTitle, Brushes.Black, new RectangleF(rect.Left, rect.Top, rect.Width, 30), sfCenter);
                     g.DrawString(sHeader, fontText, Brushes.Black, new RectangleF(rect.Left, rect.Top + 36, rect.Width, fLine * 2));
                     DataRow drFirst = pages[iPage][0];
-                    g.DrawString("科目：" + drFirst["AccCode"] + " " + drFirst["AccName"] + "    客户：" + drFirst["CusCode"] + " " + drFirst["CusName"], fontText, Brushes.Black, rect.Left, rect.Top + 36 + fLine * 2);
+                    g.DrawString("科目：" + drFirst["AccCode"] + " " + drFirst["AccName"] + "    客户：" + drFirst["CusCode"] + " " + drFirst["CusName"], fontText, Brushes.Black, new RectangleF(rect.Left, rect.Top + 36 + fLine * 2, rect.Width, fLine));
                     float y = rect.Top + 36 + fLine * 3;
                     for (int i = 0; i < sColumns.Length; i++)
                     {
