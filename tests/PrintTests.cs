@@ -30,5 +30,18 @@ namespace ZENLEREX.Client.Cwzz.Tests
             Assert.NotNull(sPdf);
             Assert.Equal(5, Regex.Matches(File.ReadAllText(sPdf), @"/Type\s*/Page\b").Count);
         }
+
+        [Fact]
+        public void PrintRowsFollowThePeriodRangeOpeningAndZeroBalanceRules()
+        {
+            string[] sPrint = { "KjYear=2026", "AccCode=1122", "KjYearPeriodBegin=2", "KjYearPeriodEnd=2", "RowEveryPage=30" };
+            const string sColumns = "CusCode,KjYearPeriod,Digest,OnlyMoneyEnd,PageNo";
+            Assert.Equal(new[] { "C001||期初余额|1700|1", "C001|2|本期合计|2650|1", "C001|2|本年累计|2650|1", "C002||期初余额|0|2" },
+                Ui.Rows(Ui.Ask("Cwzz_CusAssSumList_Print", sPrint.Concat(new[] { "IsPrecedeFollow=1", "IsPreBalanceZeroNotShow=0" }).ToArray(), "C001", "C002"), sColumns));
+            Assert.Equal(new[] { "C001||期初余额|1700|1", "C001|2|本期合计|2650|1", "C001|2|本年累计|2650|1" },
+                Ui.Rows(Ui.Ask("Cwzz_CusAssSumList_Print", sPrint.Concat(new[] { "IsPrecedeFollow=1", "IsPreBalanceZeroNotShow=1" }).ToArray(), "C001", "C002"), sColumns));
+            Assert.Equal(new[] { "C001|2|本期合计|2650|1", "C001|2|本年累计|2650|1" },
+                Ui.Rows(Ui.Ask("Cwzz_CusAssSumList_Print", sPrint.Concat(new[] { "IsPrecedeFollow=0", "IsPreBalanceZeroNotShow=0" }).ToArray(), "C001", "C002"), sColumns));
+        }
     }
 }

@@ -95,9 +95,10 @@ namespace ZENLEREX.Client.Cwzz.Tests
         }
 
         /// <summary>
-        /// Asks the server stand-in for an operation with the conditions, each "Name=Value".
+        /// Asks the server stand-in for an operation with the conditions, each "Name=Value", and the
+        /// customers to print; gives the reply's table.
         /// </summary>
-        public static DataSet Ask(string sOperation, params string[] sConditions)
+        public static DataTable Ask(string sOperation, string[] sConditions, params string[] sCusCodes)
         {
             DataSet dsIn = new AccessDataSet().CreatInDataSet(sOperation);
             DataTable dtQueryCondition = dsIn.Tables.Add("QueryCondition");
@@ -107,21 +108,16 @@ namespace ZENLEREX.Client.Cwzz.Tests
             {
                 dtQueryCondition.Rows.Add(sCondition.Split('='));
             }
+            DataTable dtCusCodeRange = dsIn.Tables.Add("CusCodeRange");
+            dtCusCodeRange.Columns.Add("CusCode");
+            dtCusCodeRange.Columns.Add("CusName");
+            foreach (string sCusCode in sCusCodes)
+            {
+                dtCusCodeRange.Rows.Add(sCusCode, sCusCode);
+            }
             DataSet dsOut = null;
             StaticVariable.sZENLEREXWebService.Execute(dsIn, ref dsOut);
-            return dsOut;
-        }
-
-        /// <summary>
-        /// Lets the window manager and the forms catch up.
-        /// </summary>
-        public static void Pump(Func<bool> until)
-        {
-            for (int i = 0; i < 60 && !until(); i++)
-            {
-                Thread.Sleep(50);
-                Application.DoEvents();
-            }
+            return dsOut.Tables[0];
         }
 
         /// <summary>
@@ -134,16 +130,21 @@ namespace ZENLEREX.Client.Cwzz.Tests
         }
 
         /// <summary>
-        /// Opens the list and answers its query dialog with the entries, each "Name=Value".
+        /// Answers the next query dialog with the entries, each "Name=Value", and 确定.
         /// </summary>
-        public static Cwzz_CusAssSumList OpenList(params string[] sEntries)
+        public static void Answer(params string[] sEntries)
         {
-            Cwzz_CusAssSumList list = new Cwzz_CusAssSumList();
             When<Cwzz_CusAssSumQc>(qc =>
             {
                 Enter(qc, sEntries);
                 qc.OkButton.PerformClick();
             });
+        }
+
+        public static Cwzz_CusAssSumList OpenList(params string[] sEntries)
+        {
+            Cwzz_CusAssSumList list = new Cwzz_CusAssSumList();
+            Answer(sEntries);
             list.Show();
             return list;
         }
@@ -157,12 +158,11 @@ namespace ZENLEREX.Client.Cwzz.Tests
         }
 
         /// <summary>
-        /// The grid's rows as "value|value|…" in the columns given.
+        /// A table's rows as "value|value|…" in the columns given.
         /// </summary>
-        public static string[] Rows(GridQuery grid, string sColumns)
+        public static string[] Rows(DataTable dt, string sColumns)
         {
-            return Enumerable.Range(grid.Rows.Fixed, grid.Rows.Count - grid.Rows.Fixed)
-                .Select(i => string.Join("|", sColumns.Split(',').Select(sCol => Convert.ToString(grid[i, sCol])))).ToArray();
+            return dt.Rows.Cast<DataRow>().Select(dr => string.Join("|", sColumns.Split(',').Select(sCol => dr[sCol].ToString()))).ToArray();
         }
 
         public static T Find<T>(Control parent, string sName) where T : Control
