@@ -106,10 +106,12 @@ namespace ZENLEREX.Win.Common
             doc.BeginPrint += delegate { iPage = 0; };
             doc.PrintPage += delegate (object sender, PrintPageEventArgs e)
             {
-                // Drawn in points: under Mono a printer's text ignores other page units.
+                // Drawn in the device's own units, as Mono draws text in them whatever the page unit:
+                // points on a printer, pixels in a preview.
                 Graphics g = e.Graphics;
-                g.PageUnit = GraphicsUnit.Point;
-                RectangleF rect = new RectangleF(e.MarginBounds.X * 0.72f, e.MarginBounds.Y * 0.72f, e.MarginBounds.Width * 0.72f, e.MarginBounds.Height * 0.72f);
+                g.PageUnit = doc.PrintController.IsPreview ? GraphicsUnit.Display : GraphicsUnit.Point;
+                float fScale = doc.PrintController.IsPreview ? 1f : 0.72f;
+                RectangleF rect = new RectangleF(e.MarginBounds.X * fScale, e.MarginBounds.Y * fScale, e.MarginBounds.Width * fScale, e.MarginBounds.Height * fScale);
                 using (Font fontTitle = new Font(frm.Font.FontFamily, 14, FontStyle.Bold))
                 using (Font fontText = new Font(frm.Font.FontFamily, 9))
                 using (StringFormat sfCenter = new StringFormat())
@@ -147,6 +149,7 @@ namespace ZENLEREX.Win.Common
                 using (PrintPreviewDialog dlgPreview = new PrintPreviewDialog())
                 {
                     dlgPreview.Document = doc;
+                    dlgPreview.Text = doc.DocumentName;
                     dlgPreview.WindowState = FormWindowState.Maximized;
                     dlgPreview.ShowDialog(frm);
                 }

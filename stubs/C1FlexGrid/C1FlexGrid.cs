@@ -36,6 +36,7 @@ namespace C1.Win.C1FlexGrid
             set
             {
                 _DataSource = value;
+                ShowColumns();
                 dgvRows.DataSource = value;
             }
         }

@@ -58,6 +58,7 @@ namespace ZENLEREX.Win.Frm
             toolBarBase.ImageList = imageListBase;
             toolBarBase.Appearance = ToolBarAppearance.Flat;
             TitleBar.Dock = DockStyle.Top;
+            TitleBar.AutoSize = true;
             TitleBar.Padding = new Padding(4, 10, 4, 4);
             gridQuery1.Dock = DockStyle.Fill;
             Controls.Add(gridQuery1);
