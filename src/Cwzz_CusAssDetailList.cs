@@ -1,4 +1,3 @@
-using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ZENLEREX.Win.Common;
@@ -10,24 +9,14 @@ namespace ZENLEREX.Client.Cwzz
     /// </summary>
     public class Cwzz_CusAssDetailList : ZENLEREX.Win.Frm.FrmList
     {
-        bool _AssQueryFlag = false;
         /// <summary>
         /// 是否级联查询
         /// </summary>
         [Category("新增"),
         Description("是否级联查询")]
-        public bool AssQueryFlag
-        {
-            get { return _AssQueryFlag; }
-            set { _AssQueryFlag = value; }
-        }
+        public bool AssQueryFlag { get; set; }
 
-        string _sCompanyID = string.Empty;
-        public string CompanyID
-        {
-            get { return _sCompanyID; }
-            set { _sCompanyID = value; }
-        }
+        public string CompanyID { get; set; }
 
         public Cwzz_CusAssDetailList()
         {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Data;
-using System.Drawing;
 using System.Windows.Forms;
 using ZENLEREX.Win.Common;
 using ZENLEREX.Win.UserControl;
