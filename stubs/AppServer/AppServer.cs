@@ -86,8 +86,7 @@ namespace ZENLEREX.Server
             switch (sOperation)
             {
                 case "Cwzz_CusAssSum_QuerySome":
-                    dt.Columns.Add("AccCode");
-                    dt.Columns.Add("AccName");
+                    AddColumns(dt, "AccCode,AccName", typeof(string));
                     foreach (DataRow dr in AccountsInRange(q))
                     {
                         dt.Rows.Add(dr["Code"], dr["Name"]);
@@ -98,8 +97,7 @@ namespace ZENLEREX.Server
                     string sAccCode = Get(q, "AccCode") ?? "";
                     string[] sAccCodes = sAccCode != "" ? new[] { sAccCode } : AccountsInRange(q).Select(dr => dr["Code"].ToString()).ToArray();
                     DataRow[] companies = Companies(q);
-                    dt.Columns.Add("CusCode");
-                    dt.Columns.Add("CusName");
+                    AddColumns(dt, "CusCode,CusName", typeof(string));
                     foreach (DataRow dr in Rows("Customer").OrderBy(dr => dr["Code"].ToString(), StringComparer.Ordinal))
                     {
                         if (sAccCodes.Any(sCode => Balances(companies, q, sCode, dr["Code"].ToString()).Length + Lines(companies, q, sCode, dr["Code"].ToString()).Length > 0))
@@ -111,10 +109,7 @@ namespace ZENLEREX.Server
 
                 case "Cwzz_AccCode_QueryOne":
                     dt.TableName = "BaseSetDataTable";
-                    dt.Columns.Add("AccCode");
-                    dt.Columns.Add("AccName");
-                    dt.Columns.Add("ForeignCurrName");
-                    dt.Columns.Add("AccFormat");
+                    AddColumns(dt, "AccCode,AccName,ForeignCurrName,AccFormat", typeof(string));
                     foreach (DataRow dr in Rows("Account").Where(dr => dr["Code"].ToString() == Get(q, "AccCode")))
                     {
                         dt.Rows.Add(dr["Code"], dr["Name"], Str(dr, "ForeignCurrName"), dr["AccFormat"]);
