@@ -101,9 +101,8 @@ namespace ZENLEREX.Client.Cwzz.Tests
         public static DataTable Ask(string sOperation, string[] sConditions, params string[] sCusCodes)
         {
             DataSet dsIn = new AccessDataSet().CreatInDataSet(sOperation);
-            DataTable dtQueryCondition = dsIn.Tables.Add("QueryCondition");
-            dtQueryCondition.Columns.Add("Name");
-            dtQueryCondition.Columns.Add("Value");
+            DataTable dtQueryCondition = new CreatorQueryConditionTable().Creator();
+            dsIn.Tables.Add(dtQueryCondition);
             foreach (string sCondition in sConditions)
             {
                 dtQueryCondition.Rows.Add(sCondition.Split('='));

@@ -191,7 +191,7 @@ namespace ZENLEREX.Win.Common
                 lblCaption.Text = dr["Caption"].ToString();
                 lblCaption.AutoSize = true;
                 lblCaption.Anchor = AnchorStyles.Left;
-                Control con = new HLabel();
+                Control con;
                 if (dr["Kind"].ToString() == "InputComboBox")
                 {
                     InputComboBox cbo = new InputComboBox();
@@ -215,6 +215,10 @@ namespace ZENLEREX.Win.Common
                     }
                     cbo.SelectedIndexChanged += selectedIndexChanged;
                     con = cbo;
+                }
+                else
+                {
+                    con = new HLabel();
                 }
                 con.Name = dr["Name"].ToString();
                 con.Width = iWidth;
