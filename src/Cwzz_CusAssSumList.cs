@@ -364,7 +364,7 @@ namespace ZENLEREX.Client.Cwzz
         private void Cwzz_CusAssSumList_Load(object sender, System.EventArgs e)
         {
             // The layout is applied at load, before any query. sShowMode is still empty here, so
-            // CompanyName stays hidden until a dialog query sets ShowMode.
+            // CompanyName stays hidden until a query's conditions set ShowMode.
             InputComboBox cboAccFormat = new InputComboBox();
             cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
             ChangeHeader(cboAccFormat.Value.ToString());
@@ -390,6 +390,10 @@ namespace ZENLEREX.Client.Cwzz
                 // Cascade start-up: conditions come from the caller's QueryCondition and no dialog
                 // is shown.
                 dsQueryConditionForm = QueryCondition.Copy();
+                // The caller's ShowMode is read as the dialog's is. CompanyName shows only for "0".
+                sShowMode = GetQueryConditionValue.GetValue(dsQueryConditionForm.Tables[0], "ShowMode").Trim();
+                if (sShowMode == "0")
+                    this.gridQuery1.Cols["CompanyName"].Visible = true;
 
                 this.InputComboBoxSelectedIndexChanged -= new System.EventHandler(this.Cwzz_CusAssSumList_InputComboBoxSelectedIndexChanged);
 
@@ -1028,7 +1032,7 @@ namespace ZENLEREX.Client.Cwzz
             {
                 case "01":
 
-                    // CompanyName is shown only when the last dialog query chose ShowMode "0".
+                    // CompanyName is shown only when the last conditions chose ShowMode "0".
                     if (sShowMode == "0")
                         this.gridQuery1.Cols["CompanyName"].Visible = true;
                     this.gridQuery1.Cols["KjYearPeriod"].Visible = true;

@@ -119,7 +119,7 @@ namespace ZENLEREX.Client.Cwzz.Tests
             Ui.Run(delegate
             {
                 Cwzz_CusAssSumQc qc = new Cwzz_CusAssSumQc();
-                Ui.Enter(qc, "KjYear=2026", "CompanyID=01");
+                Ui.Enter(qc, "KjYear=2026", "CompanyID=01", "ShowMode=0");
                 qc.CreateQueryConditionString();
                 Cwzz_CusAssSumList list = new Cwzz_CusAssSumList();
                 list.AssQueryFlag = true;
@@ -131,6 +131,7 @@ namespace ZENLEREX.Client.Cwzz.Tests
                 Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is Cwzz_CusAssSumQc && f.Visible);
                 Assert.Equal("112201", Ui.Find<InputComboBox>(list, "AccCode").Value);
                 Assert.Equal("01", Ui.Find<HLabel>(list, "CompanyID").Text);
+                Assert.Equal("CompanyName", Visible(list)[0]);
                 Assert.Equal(new[] { "|期初余额|||借|200", "1|本期合计|0|200|平|0", "1|本年累计|0|200|平|0" },
                     Ui.Rows(list.gridQuery1.GetGridDataSource(), sMoney));
             });
