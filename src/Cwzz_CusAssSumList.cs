@@ -269,10 +269,9 @@ namespace ZENLEREX.Client.Cwzz
             // account combo.
             DataSet dstemp = new AccessDataSet().CreatInDataSet("Cwzz_CusAssSum_QuerySome");
 
-            DataTable Temp = new DataTable();
             // A DataTable can belong to only one DataSet, and this one already belongs to
             // dsQueryConditionForm. A copy is needed before it can be added to dstemp.
-            Temp = dsQueryConditionForm.Tables["QueryCondition"].Copy();
+            DataTable Temp = dsQueryConditionForm.Tables["QueryCondition"].Copy();
             dstemp.Tables.Add(Temp);
             DataSet DstempReturn = new DataSet();
             // On failure the service is expected to return an "Exception" table whose first row
@@ -365,8 +364,7 @@ namespace ZENLEREX.Client.Cwzz
         {
             // The layout is applied at load, before any query. sShowMode is still empty here, so
             // CompanyName stays hidden until a query's conditions set ShowMode.
-            InputComboBox cboAccFormat = new InputComboBox();
-            cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
+            InputComboBox cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
             ChangeHeader(cboAccFormat.Value.ToString());
 
             // In normal start-up, ShowFormQuery true means refresh with the existing conditions
@@ -456,11 +454,9 @@ namespace ZENLEREX.Client.Cwzz
             drQueryCondition["Value"] = cboAcco.Value;
             dtQueryCondition.Rows.Add(drQueryCondition);
             //科目名称
-            Control AccCodeName = (Control)cboAcco;
-            string TempAccName = AccCodeName.Text;
             drQueryCondition = dtQueryCondition.NewRow();
             drQueryCondition["Name"] = "AccCodeName";
-            drQueryCondition["Value"] = TempAccName.Trim();
+            drQueryCondition["Value"] = cboAcco.Text.Trim();
             dtQueryCondition.Rows.Add(drQueryCondition);
 
             //客户
@@ -566,10 +562,8 @@ namespace ZENLEREX.Client.Cwzz
                     return;
                 }
 
-                string sModel = "";
-                InputComboBox cboAccFormat = new InputComboBox();
-                cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
-                sModel = GetPrintModel(cboAccFormat.Value.ToString());
+                InputComboBox cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
+                string sModel = GetPrintModel(cboAccFormat.Value.ToString());
 
                 CommonProcess cp = new CommonProcess();
                 DataTable dtPrint = dsReport.Copy();
@@ -628,11 +622,9 @@ namespace ZENLEREX.Client.Cwzz
             drQueryCondition["Value"] = cboAcco.Value;
             dtQueryCondition.Rows.Add(drQueryCondition);
             //科目名称
-            Control AccCodeName = (Control)cboAcco;
-            string TempAccName = AccCodeName.Text;
             drQueryCondition = dtQueryCondition.NewRow();
             drQueryCondition["Name"] = "AccCodeName";
-            drQueryCondition["Value"] = TempAccName.Trim();
+            drQueryCondition["Value"] = cboAcco.Text.Trim();
             dtQueryCondition.Rows.Add(drQueryCondition);
 
             //客户
@@ -732,10 +724,8 @@ namespace ZENLEREX.Client.Cwzz
                     return;
                 }
 
-                string sModel = "";
-                InputComboBox cboAccFormat = new InputComboBox();
-                cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
-                sModel = GetPrintModel(cboAccFormat.Value.ToString());
+                InputComboBox cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
+                string sModel = GetPrintModel(cboAccFormat.Value.ToString());
 
                 CommonProcess cp = new CommonProcess();
                 DataTable dtPrint = dsReport.Copy();
@@ -875,11 +865,9 @@ namespace ZENLEREX.Client.Cwzz
             drQueryCondition["Value"] = cboAccCode.Value.ToString().Trim();
             dtQueryCondition.Rows.Add(drQueryCondition);
             //科目名称
-            Control AccCodeName = (Control)cboAccCode;
-            string TempAccName = AccCodeName.Text;
             drQueryCondition = dtQueryCondition.NewRow();
             drQueryCondition["Name"] = "AccCodeName";
-            drQueryCondition["Value"] = TempAccName.Trim();
+            drQueryCondition["Value"] = cboAccCode.Text.Trim();
             dtQueryCondition.Rows.Add(drQueryCondition);
 
             //客户
@@ -971,7 +959,7 @@ namespace ZENLEREX.Client.Cwzz
             // Marks the added rows as unchanged before the set is handed to the detail form.
             ds.AcceptChanges();
 
-            ZENLEREX.Client.Cwzz.Cwzz_CusAssDetailList frm = new ZENLEREX.Client.Cwzz.Cwzz_CusAssDetailList();
+            Cwzz_CusAssDetailList frm = new Cwzz_CusAssDetailList();
 
             // Tells the detail form to use the QueryCondition passed in instead of opening its own
             // dialog. This is the same path that this form's Load takes when AssQueryFlag is set.
@@ -1164,12 +1152,11 @@ namespace ZENLEREX.Client.Cwzz
 
             DataSet dstemp = new AccessDataSet().CreatInDataSet("Cwzz_CusAssSumList_QuerySome");
 
-            DataTable Temp = new DataTable();
             // Copies the dialog conditions and swaps in the account currently picked in the combo.
             // Customers are then listed for that single account rather than for the account range.
             // Only a row named "AccCode" is replaced, so if the dialog sent no such row, the
             // account is not narrowed.
-            Temp = dsQueryConditionForm.Tables["QueryCondition"].Copy();
+            DataTable Temp = dsQueryConditionForm.Tables["QueryCondition"].Copy();
             for (int i = 0; i < Temp.Rows.Count; i++)
             {
                 switch (Temp.Rows[i]["Name"].ToString().Trim())
