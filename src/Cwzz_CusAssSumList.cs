@@ -406,10 +406,10 @@ namespace ZENLEREX.Client.Cwzz
                 this.InputComboBoxSelectedIndexChanged += new System.EventHandler(this.Cwzz_CusAssSumList_InputComboBoxSelectedIndexChanged);
 
                 //科目默认
-                InputComboBox CboAccCode1 = (InputComboBox)CommonFunction.FindControl(this, "AccCode");
+                InputComboBox cboAccCode = (InputComboBox)CommonFunction.FindControl(this, "AccCode");
                 // Preselects the account and customer passed in by the caller. Each is trimmed
                 // because the combo values are compared as exact strings.
-                CboAccCode1.SelectedValue = this.AccCode.ToString().Trim();
+                cboAccCode.SelectedValue = this.AccCode.ToString().Trim();
 
                 //客户默认
                 InputComboBox cboCusCode = (InputComboBox)CommonFunction.FindControl(this, "CusCode");
@@ -428,8 +428,8 @@ namespace ZENLEREX.Client.Cwzz
         private void ConPrintViewOperation()
         {
             //科目
-            InputComboBox cboAcco = (InputComboBox)CommonFunction.FindControl(this, "AccCode");
-            if (cboAcco.Value.ToString().Trim() == "")
+            InputComboBox cboAccCode = (InputComboBox)CommonFunction.FindControl(this, "AccCode");
+            if (cboAccCode.Value.ToString().Trim() == "")
             {
                 return;
             }
@@ -451,12 +451,12 @@ namespace ZENLEREX.Client.Cwzz
             DataRow drQueryCondition = dtQueryCondition.NewRow();
             #region Condition
             drQueryCondition["Name"] = "AccCode";
-            drQueryCondition["Value"] = cboAcco.Value;
+            drQueryCondition["Value"] = cboAccCode.Value;
             dtQueryCondition.Rows.Add(drQueryCondition);
             //科目名称
             drQueryCondition = dtQueryCondition.NewRow();
             drQueryCondition["Name"] = "AccCodeName";
-            drQueryCondition["Value"] = cboAcco.Text.Trim();
+            drQueryCondition["Value"] = cboAccCode.Text.Trim();
             dtQueryCondition.Rows.Add(drQueryCondition);
 
             //客户
@@ -556,8 +556,8 @@ namespace ZENLEREX.Client.Cwzz
             {
                 // The report rows returned by the print query. An empty result stops here without
                 // a message.
-                DataTable dsReport = dsReceive.Tables["ReturnTable"];
-                if (dsReport.Rows.Count == 0)
+                DataTable dtReport = dsReceive.Tables["ReturnTable"];
+                if (dtReport.Rows.Count == 0)
                 {
                     return;
                 }
@@ -566,7 +566,7 @@ namespace ZENLEREX.Client.Cwzz
                 string sModel = GetPrintModel(cboAccFormat.Value.ToString());
 
                 CommonProcess cp = new CommonProcess();
-                DataTable dtPrint = dsReport.Copy();
+                DataTable dtPrint = dtReport.Copy();
                 dtPrint.TableName = "Table1";
                 cp.Print = true;
                 DataSet dsPrint = cp.GetData(this, "PageHeaderDataSource");
@@ -598,8 +598,8 @@ namespace ZENLEREX.Client.Cwzz
         private void ConPrintOperation()
         {
             //科目
-            InputComboBox cboAcco = (InputComboBox)CommonFunction.FindControl(this, "AccCode");
-            if (cboAcco.Value.ToString().Trim() == "")
+            InputComboBox cboAccCode = (InputComboBox)CommonFunction.FindControl(this, "AccCode");
+            if (cboAccCode.Value.ToString().Trim() == "")
             {
                 return;
             }
@@ -619,12 +619,12 @@ namespace ZENLEREX.Client.Cwzz
             DataRow drQueryCondition = dtQueryCondition.NewRow();
             #region Condition
             drQueryCondition["Name"] = "AccCode";
-            drQueryCondition["Value"] = cboAcco.Value;
+            drQueryCondition["Value"] = cboAccCode.Value;
             dtQueryCondition.Rows.Add(drQueryCondition);
             //科目名称
             drQueryCondition = dtQueryCondition.NewRow();
             drQueryCondition["Name"] = "AccCodeName";
-            drQueryCondition["Value"] = cboAcco.Text.Trim();
+            drQueryCondition["Value"] = cboAccCode.Text.Trim();
             dtQueryCondition.Rows.Add(drQueryCondition);
 
             //客户
@@ -718,8 +718,8 @@ namespace ZENLEREX.Client.Cwzz
             DataSet dsReceive = new DataSet();
             if (StaticVariable.sZENLEREXWebService.Execute(dsSent, ref dsReceive))
             {
-                DataTable dsReport = dsReceive.Tables["ReturnTable"];
-                if (dsReport.Rows.Count == 0)
+                DataTable dtReport = dsReceive.Tables["ReturnTable"];
+                if (dtReport.Rows.Count == 0)
                 {
                     return;
                 }
@@ -728,7 +728,7 @@ namespace ZENLEREX.Client.Cwzz
                 string sModel = GetPrintModel(cboAccFormat.Value.ToString());
 
                 CommonProcess cp = new CommonProcess();
-                DataTable dtPrint = dsReport.Copy();
+                DataTable dtPrint = dtReport.Copy();
                 dtPrint.TableName = "Table1";
                 cp.Print = true;
                 DataSet dsPrint = cp.GetData(this, "PageHeaderDataSource");
@@ -1106,16 +1106,16 @@ namespace ZENLEREX.Client.Cwzz
             // is read.
             if (StaticVariable.sZENLEREXWebService.Execute(dsAcc, ref dsReceive))
             {
-                DataTable dsAccount = dsReceive.Tables["BaseSetDataTable"];
-                if (dsAccount.Rows.Count != 0)
+                DataTable dtAccount = dsReceive.Tables["BaseSetDataTable"];
+                if (dtAccount.Rows.Count != 0)
                 {
                     Control ForeignCurr = CommonFunction.FindControl(this, "lblForeignCurrCode");
-                    ForeignCurr.Text = dsAccount.Rows[0]["ForeignCurrName"].ToString();
+                    ForeignCurr.Text = dtAccount.Rows[0]["ForeignCurrName"].ToString();
 
-                    InputComboBox dsAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
+                    InputComboBox cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
                     // Changing this value sets which columns ChangeHeader shows and which print
                     // template GetPrintModel picks.
-                    dsAccFormat.Value = dsAccount.Rows[0]["AccFormat"].ToString();
+                    cboAccFormat.Value = dtAccount.Rows[0]["AccFormat"].ToString();
                 }
             }
             else
