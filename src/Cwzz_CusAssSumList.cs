@@ -7,9 +7,6 @@ using ZENLEREX.Win.UserControl;
 using ZENLEREX.Win.Common;
 using ZENLEREX.Win.Frm;
 using System.Data;
-using System.Data.SqlClient;
-using ZENLEREX;
-using ZENLEREX.Client.Cwzz;
 
 namespace ZENLEREX.Client.Cwzz
 {

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using C1.Win.C1FlexGrid;
 using ZENLEREX.Win.Frm;
 
 
